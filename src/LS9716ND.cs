@@ -157,10 +157,9 @@ namespace DecodeChip_LS9716ND
         /// </summary>
         public List<T> GetPackages<T>()
         {
-            uint wbcvalue = BlankVoltage;
             // Only the low byte of the setting is sent, so values above 255 lose their upper bits.
             // Offset 0x18E matches the byte read back in AnalysisChipRelatedData.
-            byte[] source = { (byte)wbcvalue };
+            byte[] source = { (byte)BlankVoltage };
             List<T> list = new List<T>();
             // Only PackageRequest and Block are handled. Any other T yields an empty list.
             if (typeof(T) == typeof(PackageRequest))
