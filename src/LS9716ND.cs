@@ -185,8 +185,7 @@ namespace DecodeChip_LS9716ND
                 readScanBoardParam.Address200Data.Length < 512)
                 return;
 
-            byte[] data = readScanBoardParam.Address200Data;
-            BlankVoltage = data[0x18E];
+            BlankVoltage = readScanBoardParam.Address200Data[0x18E];
         }
 
 
