@@ -62,7 +62,7 @@ namespace DecodeChip_LS9716ND
                 // The table is rebuilt before the change notification, so anything reacting to
                 // BlankVoltage already sees the matching table. Setting an equal value returns
                 // early and rebuilds nothing.
-                UpdateCabaplity();
+                UpdateRamTable();
 
                 RaisePropertyChanged("BlankVoltage");
             }
@@ -73,7 +73,7 @@ namespace DecodeChip_LS9716ND
         #region  CodeChip  generic data
 
         /// <summary>
-        /// This default table stays in use until BlankVoltage changes and UpdateCabaplity rebuilds
+        /// This default table stays in use until BlankVoltage changes and UpdateRamTable rebuilds
         /// it.
         /// </summary>
         private string ramTable = "00033111111111111003311111111111100331133311111110033113331111111003311333111111100331133311111110033113331111111003311333111111100331133311111110033113331111111003311333111111100331133311111110033113333331111003311333333111100331133311111110033113331111111008";
@@ -86,7 +86,7 @@ namespace DecodeChip_LS9716ND
         /// Rebuilds ramTable from the fixed base table with the blanking voltage bits placed into
         /// it.
         /// </summary>
-        private void UpdateCabaplity()
+        private void UpdateRamTable()
         {
             int value = (int)BlankVoltage;
 
