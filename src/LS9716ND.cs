@@ -90,7 +90,7 @@ namespace DecodeChip_LS9716ND
         {
             int value = (int)BlankVoltage;
 
-            byte[] ramtable = {
+            byte[] baseTable = {
                 0, 0, 0, 0x03, 0x03, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 
                 0, 0, 0x03, 0x03, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 
                 0, 0, 0x03, 0x03, 1, 1, 0x03, 0x03, 0x03, 1, 1, 1, 1, 1, 1, 1, 
@@ -144,7 +144,7 @@ namespace DecodeChip_LS9716ND
             };
 
             // 更新代码表
-            ramTable = DecodeScanboardData(ramtable, parameters);
+            ramTable = DecodeScanboardData(baseTable, parameters);
         }
 
         #endregion
